@@ -43,7 +43,7 @@ public class RaceScript : MonoBehaviour
 	private void Awake () {
 		gameObject.AddComponent(typeof(OpenFeintScript));
 
-		track = 0;
+		track = PlayerPrefs.GetInt("SelectedTrack", 0);
 		laps = trackLaps[track];
 
 		cars = new List<CarBehaviour>();
@@ -216,7 +216,7 @@ public class RaceScript : MonoBehaviour
 				int currentCheckIndex = currentCar.GetCurrentCheckpoint()==0?1000:currentCar.GetCurrentCheckpoint();
 				if(checkIndex > currentCheckIndex)
 					continue;
-				if(car.GetCurrentCheckpoint() < currentCar.GetCurrentCheckpoint()){
+				if(checkIndex < currentCheckIndex){
 					pos++;
 					continue;
 				}
