@@ -21,7 +21,7 @@ public static class Host
             }
             catch (Exception e)
             {
-                Console.WriteLine("Error: " + e);
+                Console.WriteLine("Error: " + e.Message);
             }
             Console.Write(Show());
         }
