@@ -30,11 +30,11 @@ public static class Host
     public static void Start(params string[] args)
     {
         Levels.Register();
-        int i = Array.IndexOf(args, "-screen-width");
-        if (i >= 0) Screen.width = int.Parse(args[i + 1]);
-        i = Array.IndexOf(args, "-screen-height");
-        if (i >= 0) Screen.height = int.Parse(args[i + 1]);
         Engine.Reset();
+        int i = Array.IndexOf(args, "-screen-width");
+        Screen.width = i >= 0 ? int.Parse(args[i + 1]) : 1024;
+        i = Array.IndexOf(args, "-screen-height");
+        Screen.height = i >= 0 ? int.Parse(args[i + 1]) : 768;
         Engine.Load(args.FirstOrDefault(a => char.IsLetter(a[0])) ?? "Splash");
     }
 

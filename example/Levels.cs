@@ -185,7 +185,7 @@ public static class Levels
     {
         var wheel = Make("Wheel" + i);
         wheel.Add<WheelBehaviour>();
-        Make("Wheel", wheel.transform, 0.2f);
+        Make("Wheel", wheel.transform, 0.2f).Add<Renderer>().material = Named<Material>("Tyre" + i);
         return Prefab(wheel);
     }).ToList();
 
