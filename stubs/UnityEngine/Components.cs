@@ -44,7 +44,10 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public float pitch = 1, volume = 1;
         public bool isPlaying => false;
-        public void Play() => Debug.Log(name + " plays " + (clip ? clip.name : "nothing"));
+        public void Play()
+        {
+            if (clip) Debug.Log(name + " plays " + clip.name);
+        }
     }
 
     public class Renderer : Component

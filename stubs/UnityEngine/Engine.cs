@@ -85,9 +85,11 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour b) => b.enabled && b.gameObject.active && !b.destroyed;
 
+        static List<MonoBehaviour> Behaviours() => objects.Where(g => !g.prefab).SelectMany(g => g.comps).OfType<MonoBehaviour>().ToList();
+
         static void Pass(string message)
         {
-            foreach (var b in objects.Where(g => !g.prefab).SelectMany(g => g.comps).OfType<MonoBehaviour>().ToList())
+            foreach (var b in Behaviours())
                 if (Runs(b) && b.started) Call(b, message);
         }
 
@@ -95,7 +97,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Physics.Step();
-            foreach (var b in objects.Where(g => !g.prefab).SelectMany(g => g.comps).OfType<MonoBehaviour>().ToList())
+            foreach (var b in Behaviours())
                 if (Runs(b) && !b.started)
                 {
                     b.started = true;
