@@ -77,7 +77,7 @@ public static class Host
 
     // a name, or else a tag: the last object that has it
     public static GameObject Find(string name) => GameObject.Find(name)
-        ?? Engine.objects.LastOrDefault(g => g.tag == name && g.active && !g.prefab)
+        ?? Engine.Scene.LastOrDefault(g => g.tag == name)
         ?? throw new ArgumentException("no " + name);
 
     static void Send(string name, params string[] messages)
@@ -89,7 +89,7 @@ public static class Host
     public static string Show()
     {
         var s = new StringBuilder("== " + Engine.level + "\n");
-        foreach (var g in Engine.objects.Where(g => g.active && !g.prefab))
+        foreach (var g in Engine.Scene)
         {
             if (g.GetComponent(typeof(GUIText)) is GUIText t && t.enabled)
                 s.Append(g.name + ": " + t.text + (t.font ? " [" + t.font.name + "]" : "") + "\n");

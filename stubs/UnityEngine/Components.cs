@@ -13,7 +13,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.active && !g.prefab)
+        public static Camera main => Engine.Scene.Where(g => g.tag == "MainCamera")
             .Select(g => g.GetComponent(typeof(Camera)) as Camera).FirstOrDefault(c => c != null);
     }
 
@@ -129,14 +129,14 @@ namespace UnityEngine
     {
         internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> Boxes() => Engine.objects.Where(g => g.active && !g.prefab)
+        static List<Collider> Boxes() => Engine.Scene
             .SelectMany(g => g.comps).OfType<Collider>().Where(c => !(c is WheelCollider)).ToList();
 
         // bodies move by their velocities, slowed by drag; overlapping boxes, one with a Rigidbody, get their messages
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            foreach (var body in Engine.objects.Where(g => g.active && !g.prefab).Select(g => g.rigidbody).Where(r => r != null).ToList())
+            foreach (var body in Engine.Scene.Select(g => g.rigidbody).Where(r => r != null).ToList())
             {
                 body.transform.position += body.velocity * dt;
                 body.transform.rotation = Quaternion.Euler(body.angularVelocity * (Mathf.Rad2Deg * dt)) * body.transform.rotation;

@@ -16,6 +16,8 @@ namespace UnityEngine
         public static bool quit;
         public static readonly List<string> log = new List<string>();
         public static readonly List<GameObject> objects = new List<GameObject>();
+        // the active objects of the loaded levels, prefabs left out
+        public static IEnumerable<GameObject> Scene => objects.Where(g => g.active && !g.prefab);
         internal static readonly List<Object> doomed = new List<Object>();
         internal static readonly List<(string name, bool additive)> loads = new List<(string, bool)>();
         static List<Component> waking;
@@ -54,7 +56,7 @@ namespace UnityEngine
 
         public static void Load(string name)
         {
-            foreach (var g in objects.ToList()) Kill(g);
+            foreach (var g in objects.ToList().Where(g => !g.destroyed)) Kill(g);
             routines.Clear();
             level = name;
             Build(name);

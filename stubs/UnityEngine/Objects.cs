@@ -85,7 +85,7 @@ namespace UnityEngine
         public GUITexture guiTexture => GetComponent(typeof(GUITexture)) as GUITexture;
         public Rigidbody rigidbody => GetComponent(typeof(Rigidbody)) as Rigidbody;
 
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.active && !g.prefab);
+        public static GameObject Find(string name) => Engine.Scene.FirstOrDefault(g => g.name == name);
 
         public T AddComponent<T>() where T : Component => AddComponent(typeof(T)) as T;
 
