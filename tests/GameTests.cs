@@ -147,16 +147,19 @@ public class GameTests
     }
 
     [Fact]
-    public void CarStoreWrapsAndSellsNeitherTheCurrentCarNorAnUnaffordableOne()
+    public void CarStoreWrapsAndSellsNeitherTheCurrentCarNorAnUnaffordableOneAndAnOwnedCarIsFree()
     {
         PlayerPrefs.SetInt("Money", 100000);
         PlayerPrefs.SetInt("SelectedCar", 3);
+        PlayerPrefs.SetInt("Car1", 1);
         Play("CarStore", "wait 0.1");
         Assert.Equal("40,000", Text("Price"));
         Assert.Null(GameObject.Find("Buy"));
         Do("click Next");
         Assert.Equal("5,000", Text("Price"));
         Assert.NotNull(GameObject.Find("Buy"));
+        Do("click Next", "click Buy");
+        Assert.Equal((100000, 1), (PlayerPrefs.GetInt("Money"), PlayerPrefs.GetInt("SelectedCar")));
     }
 
     [Fact]
@@ -164,6 +167,7 @@ public class GameTests
     {
         PlayerPrefs.SetInt("Money", 2000);
         PlayerPrefs.SetInt("Upgrade0-4", 4);
+        PlayerPrefs.SetInt("Upgrade0-3", 5);
         Play("Workshop", "wait 0.1", "hover Item2");
         Assert.Equal("$ 200", Text("Price"));
         Assert.Contains("831242", OpenFeintScript.unlocked);
@@ -172,6 +176,8 @@ public class GameTests
         Assert.Equal(("$ 400", "1,800", "Level2"), (Text("Price"), Text("Money"), Texture("Item2")));
         Assert.Equal("Tyre1", GameObject.Find("Workshop").transform.Find("Car0(Clone)/FL/Wheel").GetComponent<Renderer>().material.name);
         Assert.Null(GameObject.Find("Plus4"));
+        Do("click Item3");
+        Assert.Equal((1800, 5), (PlayerPrefs.GetInt("Money"), PlayerPrefs.GetInt("Upgrade0-3")));
     }
 
     [Fact]
@@ -239,12 +245,17 @@ public class GameTests
         Assert.True(FrontLeft("Enemy").steerAngle < 0);
         Do("wait 1.5");
         Assert.True(FrontLeft("Enemy").motorTorque < 0);
+        Do("wait 0.5");
+        Assert.True(FrontLeft("Enemy").motorTorque > 0);
         Do("move Player 9 0 20", "wait 4");
         Assert.Equal(1, Car<FighterBehaviour>("Enemy").GetBullets());
         Assert.NotEqual(0, Host.Find("Player").transform.rotation.eulerAngles.y);
         Do("move Player 9 0 -20", "wait 4");
         Assert.Equal(0, Car<FighterBehaviour>("Enemy").GetGranades());
         Assert.NotNull(GameObject.Find("Egg(Clone)"));
+        Host.Find("Enemy").transform.rotation = Quaternion.Euler(0, 270, 0);
+        Do("move Enemy 0 0 56");
+        Assert.Equal(25, FrontLeft("Enemy").steerAngle);
     }
 
     [Fact]
@@ -336,7 +347,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SecondPlaceEarnsHalfTheVictoryBonusAndUnlocksNothing()
+    public void SecondPlaceEarnsHalfTheVictoryBonusAndUnlocksNothingNorDoesWinningAnEarlierTrack()
     {
         PlayerPrefs.SetInt("SelectedTrack", 4);
         PlayerPrefs.SetInt("UnLockedTrack", 4);
@@ -346,5 +357,9 @@ public class GameTests
         Do("wait 5");
         Assert.Equal(("8000", "8000"), (Text("VictoryBonus"), Text("Total")));
         Assert.Equal(4, PlayerPrefs.GetInt("UnLockedTrack"));
+        PlayerPrefs.SetInt("UnLockedTrack", 6);
+        Race("Track5");
+        Lap("Player");
+        Assert.Equal(6, PlayerPrefs.GetInt("UnLockedTrack"));
     }
 }

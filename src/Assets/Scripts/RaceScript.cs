@@ -269,7 +269,7 @@ public class RaceScript : MonoBehaviour
 		int pos = GetCarPosition(playerCar);
 		int track = PlayerPrefs.GetInt("SelectedTrack", 1);
 		if(pos == 1){
-			PlayerPrefs.SetInt("UnLockedTrack", track+1);
+			PlayerPrefs.SetInt("UnLockedTrack", Mathf.Max(track+1, PlayerPrefs.GetInt("UnLockedTrack", 0)));
 		}
 
 		int money = PlayerPrefs.GetInt("Money", 0);

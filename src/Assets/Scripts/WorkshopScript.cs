@@ -45,7 +45,7 @@ public class WorkshopScript : Store {
 		int indexLevel = PlayerPrefs.GetInt("Upgrade" + selectedCarIndex + "-" + i, 0);
 		int price = CalculatePrice(selectedCarIndex, i, indexLevel);
 		
-		if(Expend(price)){
+		if(indexLevel < 5 && Expend(price)){
 			PlayerPrefs.SetInt("Upgrade" + selectedCarIndex + "-" + i, Mathf.Min(indexLevel + 1, 5));
 			if(indexLevel + 1 < 5){
 				priceGUI.text = "$ " + CalculatePrice(selectedCarIndex, i, indexLevel + 1);

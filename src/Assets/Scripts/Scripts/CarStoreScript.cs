@@ -39,7 +39,7 @@ public class CarStoreScript : Store {
 
     void onClick(GameObject click) {
         if (click == buy) {
-            if (Expend(prices[selected])) {
+            if (PlayerPrefs.GetInt("Car" + selected, 0) == 1 || Expend(prices[selected])) {
                 PlayerPrefs.SetInt("Car" + selected, 1);
                 gameObject.SendMessage("OnCarAcquired", selected);
                 

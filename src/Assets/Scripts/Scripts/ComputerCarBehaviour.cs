@@ -30,9 +30,9 @@ public class ComputerCarBehaviour : CarBehaviour
     public void LateUpdate()
     {
         collision = Mathf.Max(0, collision - 1);
-        float dotWaypoint = checkpoints[currentCheckpoint].rotation.y - transform.rotation.y;
-        while (dotWaypoint > 180) { dotWaypoint -= 180; }
-        while (dotWaypoint < -180) { dotWaypoint += 180; }
+        float dotWaypoint = checkpoints[currentCheckpoint].rotation.eulerAngles.y - transform.rotation.eulerAngles.y;
+        while (dotWaypoint > 180) { dotWaypoint -= 360; }
+        while (dotWaypoint < -180) { dotWaypoint += 360; }
         float power = (Mathf.Min(Mathf.Max(5, relativeWaypointPosition.magnitude), 25) - 5) / 20;
         if (backing > 0)
         {
@@ -54,6 +54,7 @@ public class ComputerCarBehaviour : CarBehaviour
             if (stuckTime > 1) 
             {
                 backing = 25;
+                stuckTime = 0;
             }
         }
         else
