@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: its math types (Vector2, Vector3, Quaternion, Mathf, Random, Rect, Color), as Unity defines them.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -81,7 +80,6 @@ namespace UnityEngine
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Min(params float[] values) => values.Min();
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);

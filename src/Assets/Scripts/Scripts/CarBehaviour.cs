@@ -86,7 +86,7 @@ public class CarBehaviour : MonoBehaviour {
             wheel.transform.parent = this.transform;
             wheels.Add(wheel);
 
-            bool isPresent = wheel.name.Contains("B");
+            bool isBack = wheel.name.Contains("B");
             bool isLeft = wheel.name.Contains("L");
             WheelCollider wc = wheelCollider.collider as WheelCollider;
             wc.suspensionDistance = 0.4f;
@@ -111,7 +111,7 @@ public class CarBehaviour : MonoBehaviour {
             fric.extremumValue = 20000.0f;
             fric.asymptoteSlip = 2.0f;
             fric.asymptoteValue = 10000.0f;
-            fric.stiffness = isPresent ? 0.06f + sideFric : 0.06f;
+            fric.stiffness = isBack ? 0.06f + sideFric : 0.06f;
             wc.sidewaysFriction = fric; 
 
             WheelBehaviour wheelBehaviour = wheel.GetComponent(typeof(WheelBehaviour)) as WheelBehaviour;
@@ -126,7 +126,7 @@ public class CarBehaviour : MonoBehaviour {
                 mesh.transform.localRotation = Quaternion.Euler(v);
 
                 v = mesh.transform.localPosition;
-                v.x = v.x *= -1;
+                v.x *= -1;
                 mesh.transform.localPosition = v;
             }
         }
@@ -143,9 +143,7 @@ public class CarBehaviour : MonoBehaviour {
     }
 
     public void LateUpdate() {
-        engineRPM = Mathf.Min(new float[]{
-            frontLeftWheel.rpm + frontRightWheel.rpm
-        })*gearRatio[currentGear];
+        engineRPM = (frontLeftWheel.rpm + frontRightWheel.rpm)*gearRatio[currentGear];
 
         audio.pitch = (Mathf.Abs((engineRPM / maxEngineRPM)) / 10.0f) + 0.25f;
         if (audio.pitch > 2.0f)
@@ -175,32 +173,32 @@ public class CarBehaviour : MonoBehaviour {
     {
         if (engineRPM >= maxEngineRPM)
         {
-            int aux = currentGear;
+            int gear = currentGear;
             for (int i = 0; i < gearRatio.Length; i++)
             {
-                float tmp = frontLeftWheel.rpm * gearRatio[i];
-                if (tmp < maxEngineRPM)
+                float rpm = frontLeftWheel.rpm * gearRatio[i];
+                if (rpm < maxEngineRPM)
                 {
-                    aux = i;
+                    gear = i;
                     break;
                 }
             }
-            currentGear = aux;
+            currentGear = gear;
         }
 
         if (engineRPM <= minEngineRPM)
         {
-            int aux = currentGear;
+            int gear = currentGear;
             for (int i = gearRatio.Length-1; i >= 0; i--)
             {
-                float tmp = frontLeftWheel.rpm * gearRatio[i];
-                if (tmp > minEngineRPM)
+                float rpm = frontLeftWheel.rpm * gearRatio[i];
+                if (rpm > minEngineRPM)
                 {
-                    aux = i;
+                    gear = i;
                     break;
                 }
             }
-            currentGear = aux;
+            currentGear = gear;
         }
     }
 
@@ -227,9 +225,9 @@ public class CarBehaviour : MonoBehaviour {
     {
         if (collider.gameObject.tag == "Checkpoint"){
             string s = collider.gameObject.name;
-            int tmp = int.Parse(s.Substring(11, s.Length - 11));
-            if (tmp == currentCheckpoint) {
-                int nextIndex = tmp + 1;
+            int index = int.Parse(s.Substring(11, s.Length - 11));
+            if (index == currentCheckpoint) {
+                int nextIndex = index + 1;
                 if (nextIndex == checkpoints.Count) {
                     nextIndex = 0;
                 }
