@@ -87,23 +87,23 @@ public class RaceScript : MonoBehaviour
 		if(Physics.Raycast(pos, -transform.up, out hit, 50)){
 			pos = hit.point;
 		}
-		GameObject carPrefab = Instantiate(carPrefabs[carType], pos, Quaternion.identity) as GameObject;
-		carPrefab.tag = tag;
+		GameObject car = Instantiate(carPrefabs[carType], pos, Quaternion.identity) as GameObject;
+		car.tag = tag;
 		
-		PilotBehaviour pilotBehaviour = carPrefab.GetComponentInChildren(typeof(PilotBehaviour)) as PilotBehaviour;
+		PilotBehaviour pilotBehaviour = car.GetComponentInChildren(typeof(PilotBehaviour)) as PilotBehaviour;
 		pilotBehaviour.SetSkin(pilots[i%4]);
 
 		CarBehaviour carBehaviour;
 		FighterBehaviour fighterBehaviour;
-		if(carPrefab.tag == "Player"){
-			playerCar = carBehaviour = carPrefab.AddComponent(typeof(PlayerCarBehaviour)) as CarBehaviour;
-			playerFighter = fighterBehaviour = carPrefab.AddComponent(typeof(PlayerFighterBehaviour)) as FighterBehaviour;
+		if(car.tag == "Player"){
+			playerCar = carBehaviour = car.AddComponent(typeof(PlayerCarBehaviour)) as CarBehaviour;
+			playerFighter = fighterBehaviour = car.AddComponent(typeof(PlayerFighterBehaviour)) as FighterBehaviour;
 		}
 		else{
-			carPrefab.BroadcastMessage("RandomColor");
-			carBehaviour = carPrefab.AddComponent(typeof(ComputerCarBehaviour)) as CarBehaviour;
-			fighterBehaviour = carPrefab.AddComponent(typeof(ComputerFighterBehaviour)) as FighterBehaviour;
-			carPrefab.AddComponent(typeof(SpeedReduceBehaviour));
+			car.BroadcastMessage("RandomColor");
+			carBehaviour = car.AddComponent(typeof(ComputerCarBehaviour)) as CarBehaviour;
+			fighterBehaviour = car.AddComponent(typeof(ComputerFighterBehaviour)) as FighterBehaviour;
+			car.AddComponent(typeof(SpeedReduceBehaviour));
 		}
 		
 		carBehaviour.enabled = false;
@@ -111,19 +111,19 @@ public class RaceScript : MonoBehaviour
 		fighterBehaviour.maxBullets = tomatoes*2 + 2;
 		fighterBehaviour.maxGranades = eggs + 1;
 
-		carPrefab.AddComponent(typeof(LawnMowerBehaviour));
+		car.AddComponent(typeof(LawnMowerBehaviour));
 
-		carBehaviour.collisionAudioSource = carPrefab.AddComponent(typeof(AudioSource)) as AudioSource;
+		carBehaviour.collisionAudioSource = car.AddComponent(typeof(AudioSource)) as AudioSource;
 		carBehaviour.collisionAudioSource.playOnAwake = false;
 		carBehaviour.collisionAudioSource.clip = collisionClip;
-		carBehaviour.skidAudioSource = carPrefab.AddComponent(typeof(AudioSource)) as AudioSource;
+		carBehaviour.skidAudioSource = car.AddComponent(typeof(AudioSource)) as AudioSource;
 		carBehaviour.skidAudioSource.playOnAwake = false;
 		carBehaviour.skidAudioSource.clip = skidClip;
 
-		pilotBehaviour.shootedAudioSource = carPrefab.AddComponent(typeof(AudioSource)) as AudioSource;
+		pilotBehaviour.shootedAudioSource = car.AddComponent(typeof(AudioSource)) as AudioSource;
 		pilotBehaviour.shootedAudioSource.playOnAwake = false;
 		pilotBehaviour.shootedAudioSource.clip = shootedClip;
-		pilotBehaviour.turboAudioSource = carPrefab.AddComponent(typeof(AudioSource)) as AudioSource;
+		pilotBehaviour.turboAudioSource = car.AddComponent(typeof(AudioSource)) as AudioSource;
 		pilotBehaviour.turboAudioSource.playOnAwake = false;
 		pilotBehaviour.turboAudioSource.clip = turboClip;
 
@@ -160,7 +160,7 @@ public class RaceScript : MonoBehaviour
 
 		foreach(CarBehaviour car in cars){
 			car.enabled = true;
-			((car.gameObject.GetComponent(typeof(FighterBehaviour)) as FighterBehaviour)).enabled = true;
+			(car.gameObject.GetComponent(typeof(FighterBehaviour)) as FighterBehaviour).enabled = true;
 		}
 	}
 
