@@ -86,15 +86,15 @@ public class FighterBehaviour : MonoBehaviour
     private GameObject CreateProjectile(GameObject projectile, Vector3 move)
     {
         float angle = transform.rotation.eulerAngles.y;
-        GameObject bullet = Instantiate(projectile, transform.position + move, Quaternion.Euler(0, angle, 0)) as GameObject;
-        ProjectileBehaviour projectileBehaviour = bullet.GetComponent(typeof(ProjectileBehaviour)) as ProjectileBehaviour;
+        GameObject instance = Instantiate(projectile, transform.position + move, Quaternion.Euler(0, angle, 0)) as GameObject;
+        ProjectileBehaviour projectileBehaviour = instance.GetComponent(typeof(ProjectileBehaviour)) as ProjectileBehaviour;
         projectileBehaviour.shooter = gameObject;
-        return bullet;
+        return instance;
     }
 
     void OnHitted(string type)
     {
-        UnityEngine.MonoBehaviour.print(gameObject.name + "was hitted");
+        print(gameObject.name + "was hitted");
         StartCoroutine( SpinSequence( Mathf.Max(1f, rigidbody.velocity.magnitude), Mathf.Sign(rigidbody.angularVelocity.y) ) );
     }
 
