@@ -21,17 +21,17 @@ public class WorkshopScript : Store {
 		priceGUI.text = string.Empty;
 		
 		int selectedCarIndex = PlayerPrefs.GetInt("SelectedCar", 0);
-		GameObject _car = Instantiate(carPrefabs[selectedCarIndex]) as GameObject;
-		_car.transform.parent = transform;
+		car = Instantiate(carPrefabs[selectedCarIndex]) as GameObject;
+		car.transform.parent = transform;
 		
-		_car.transform.localPosition = new Vector3(0, 0, 0);
-		_car.transform.rotation = Quaternion.Euler(0, 180, 0);
+		car.transform.localPosition = new Vector3(0, 0, 0);
+		car.transform.rotation = Quaternion.Euler(0, 180, 0);
 		
-		carBehaviour = _car.AddComponent(typeof(CarBehaviour)) as CarBehaviour;
+		carBehaviour = car.AddComponent(typeof(CarBehaviour)) as CarBehaviour;
 		carBehaviour.SetWheels(wheelPrefabs[PlayerPrefs.GetInt("Upgrade" + selectedCarIndex + "-2", 0)], 0, 0);
 		carBehaviour.enabled = false;
 		
-		GameObject pilot = _car.transform.Find("Pilot").gameObject;
+		GameObject pilot = car.transform.Find("Pilot").gameObject;
 		Destroy(pilot);
 
 		UpdateItems();
@@ -83,8 +83,8 @@ public class WorkshopScript : Store {
 			pluses[i].gameObject.active = indexLevel < 4 && price <= money;
 		}
 		
-		int selectedCar2 = PlayerPrefs.GetInt("SelectedCar", 0);
-		carBehaviour.SetWheels(wheelPrefabs[PlayerPrefs.GetInt("Upgrade" + selectedCar2 + "-2", 0)], 0, 0);
+		int selectedCar = PlayerPrefs.GetInt("SelectedCar", 0);
+		carBehaviour.SetWheels(wheelPrefabs[PlayerPrefs.GetInt("Upgrade" + selectedCar + "-2", 0)], 0, 0);
 	}
 	
 	private int CalculatePrice(int car, int id, int level){
