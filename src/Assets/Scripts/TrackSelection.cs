@@ -35,10 +35,10 @@ public class TrackSelection : MonoBehaviour{
 	}
 
 	private void UpdateTrack(){
-		int lockedTrack = PlayerPrefs.GetInt("UnLockedTrack", 0);
+		int unlockedTrack = PlayerPrefs.GetInt("UnLockedTrack", 0);
 
 		guiTexture.texture = tracks[track];
-		if(avaliable[track] && track <= lockedTrack){
+		if(avaliable[track] && track <= unlockedTrack){
 			raceButton.active = true;
 		}
 		else{
