@@ -15,7 +15,6 @@ public class SplashScreenScript : MonoBehaviour {
 		StartCoroutine(WaitAndChangeScene());
 
 		
-		int selectedTrack = PlayerPrefs.GetInt("SelectedTrack", 0);
 		PlayerPrefs.SetString("DeviceType", "Big");
 	}
 	
