@@ -32,7 +32,7 @@ public class GameTests
     static WheelCollider FrontLeft(string tag) => Host.Find(tag).transform.Find("WheelColliders/FL").GetComponent(typeof(WheelCollider)) as WheelCollider;
 
     [Fact]
-    public void J1_FirstLaunchGivesMoneyAndGoesToTheMenu()
+    public void FirstLaunchGivesMoneyAndGoesToTheMenu()
     {
         Play("Splash", "wait 0.1");
         Assert.Equal(2000, PlayerPrefs.GetInt("Money"));
@@ -51,7 +51,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_FadesInAndLoadsTheLevelOneSecondAfterFadingOut()
+    public void FadesInAndLoadsTheLevelOneSecondAfterFadingOut()
     {
         Play("Help_iOS", "wait 1");
         Assert.Equal(0, GUI.color.a, 3);
@@ -63,7 +63,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_ButtonsAnswerMouseAndTouch()
+    public void ButtonsAnswerMouseAndTouch()
     {
         Play("MainMenu", "click AppStore");
         Assert.Contains("opens itms-apps://farm-kart", Engine.log);
@@ -77,7 +77,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_MainMenu()
+    public void MainMenuScalesToTheScreenOpensTheDashboardAndHelpAndQuits()
     {
         PlayerPrefs.SetString("DeviceType", "Big");
         Host.Start("MainMenu", "-screen-width", "2048", "-screen-height", "1536");
@@ -95,7 +95,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_HelpAndDemoGoBackToTheMenu()
+    public void HelpAndDemoGoBackToTheMenu()
     {
         Play("Help_iOS", "key Escape", "wait 1");
         Assert.Equal("MainMenu", Engine.level);
@@ -104,7 +104,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_TrackSelectionRacesTheTrackShown()
+    public void TrackSelectionRacesTheTrackShown()
     {
         PlayerPrefs.SetInt("UnLockedTrack", 2);
         Play("TrackSelection", "wait 0.1");
@@ -130,7 +130,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_CarStoreSellsTheNextCar()
+    public void CarStoreSellsTheNextCar()
     {
         PlayerPrefs.SetInt("Money", 12000);
         Play("CarStore", "wait 0.1");
@@ -163,7 +163,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_WorkshopSellsUpgrades()
+    public void WorkshopSellsUpgrades()
     {
         PlayerPrefs.SetInt("Money", 2000);
         PlayerPrefs.SetInt("Upgrade0-4", 4);
@@ -195,7 +195,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_RaceStartsAfterTheTrafficLight()
+    public void RaceStartsAfterTheTrafficLight()
     {
         PlayerPrefs.SetInt("SelectedCar", 2);
         PlayerPrefs.SetInt("Upgrade2-0", 3);
@@ -224,7 +224,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_PlayerSteersFullThrottleAndBrakes()
+    public void PlayerSteersFullThrottleAndBrakes()
     {
         Race();
         Do("axis Horizontal 1");
@@ -239,7 +239,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_OpponentsSteerToTheCheckpointBackUpAndThrow()
+    public void OpponentsSteerToTheCheckpointBackUpAndThrow()
     {
         Race();
         Assert.True(FrontLeft("Enemy").steerAngle < 0);
@@ -259,7 +259,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_TomatoesAndEggsWithinAmmoAndHeatRefilledEachLap()
+    public void TomatoesAndEggsWithinAmmoAndHeatRefilledEachLap()
     {
         Race();
         Do("button Fire1", "button Fire1", "wait 0.1");
@@ -276,7 +276,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_GrassPushesSlowZonesSlowAndAnimalsCount()
+    public void GrassPushesSlowZonesSlowAndAnimalsCount()
     {
         PlayerPrefs.SetInt("SelectedTrack", 4);
         Race("Track5");
@@ -292,7 +292,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_RaceHUD()
+    public void RaceHUDShowsPositionLapTimeAndWrongWay()
     {
         Race();
         Do("wait 1");
@@ -326,7 +326,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J15_TheLastLapEndsTheRaceWithBonusesAndTheNextTrack()
+    public void TheLastLapEndsTheRaceWithBonusesAndTheNextTrack()
     {
         PlayerPrefs.SetInt("Money", 2000);
         PlayerPrefs.SetInt("SelectedTrack", 0);
