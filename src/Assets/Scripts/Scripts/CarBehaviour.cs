@@ -57,9 +57,9 @@ public class CarBehaviour : MonoBehaviour {
         GameObject checkpointParent = GameObject.Find("Checkpoints");
 		Component[] componentsInChildren = checkpointParent.GetComponentsInChildren(typeof(Transform));
         checkpoints = new List<Transform>();
-        foreach (Transform transform in componentsInChildren) {
-            if (transform != checkpointParent.transform) {
-                checkpoints.Add(transform);
+        foreach (Transform checkpoint in componentsInChildren) {
+            if (checkpoint != checkpointParent.transform) {
+                checkpoints.Add(checkpoint);
             }
         }
 
